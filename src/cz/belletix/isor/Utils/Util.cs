@@ -462,7 +462,7 @@ namespace cz.belletix.isor.Utils
             DataTable dtResult = dtSource.Clone();
             if (dtSource.Rows.Count > 0)
             {
-                for (int index = rowFrom - 1; index < rowTo - 1; index++)
+                for (int index = rowFrom - 1; index <= rowTo - 1; index++)
                 {
                     if (index <= dtSource.Rows.Count - 1)
                     {
