@@ -56,12 +56,6 @@ namespace Example
 				SetCookie = value.Split( ';' )[ 0 ];
 		}
 
-		public override void SendUnknownResponseHeader( string name, string value )
-		{
-			if( name == "Set-Cookie" )
-				SetCookie = value.Split( ';' )[ 0 ];
-		}
-
 		public override void EndOfRequest()
 		{
 			Done.Set();
