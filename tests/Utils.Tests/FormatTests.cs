@@ -1,4 +1,5 @@
 using System;
+using System.Threading.Tasks;
 
 using Oracle.DataAccess.Types;
 using Xunit;
@@ -104,7 +105,7 @@ namespace Utils.Tests
 		}
 
 		[Fact]
-		public void TextConversions()
+		public async Task TextConversions()
 		{
 			Assert.Equal( "MCMXCIV", Format.GetRomanNumber( 1994 ) );
 			Assert.Equal( "", FormatHelper.GetRomanNumber( 0 ) );
@@ -125,6 +126,11 @@ namespace Utils.Tests
 			Assert.Equal( 14.125m, Format.DateToDecimalTime( new DateTime( 2021, 1, 1, 14, 7, 30 ) ) );
 			Assert.Equal( 2.5, Format.ConvertToDoubleOrZero( "2,5" ) );
 			Assert.Equal( 0.0, Format.ConvertToDoubleOrZero( "x" ) );
+
+			// A long run of digits that is no number is refused at once.
+			Task<bool> longRun = Task.Run( () => Format.IsValidPhoneNumber( new string( '1', 40 ) + "x" ) );
+			Assert.Same( longRun, await Task.WhenAny( longRun, Task.Delay( 5000 ) ) );
+			Assert.False( await longRun );
 		}
 	}
 }

@@ -100,6 +100,9 @@ namespace Utils.Tests
 			Assert.Equal( "Ano", grid.Columns[ 0 ].HeaderText );
 			Assert.Equal( "Ne", grid.Columns[ 1 ].HeaderText );
 			Assert.Equal( "Detail.aspx?Id={0}", ( (HyperLinkColumn)grid.Columns[ 1 ] ).DataNavigateUrlFormatString );
+			Util.AssignDataGridHeaderTexts( grid, "NAME", "Str_No", "ID", "Str_Yes" );
+			Assert.Equal( "Ano", grid.Columns[ 1 ].HeaderText );
+			Assert.Equal( "Detail.aspx?Id={0}", ( (HyperLinkColumn)grid.Columns[ 1 ] ).DataNavigateUrlFormatString );
 			Assert.Throws<ArgumentException>( () => Util.AssignDataGridHeaderTexts( grid, "NAME" ) );
 			Assert.Throws<NotSupportedException>( () => Util.AssignDataGridHeaderTexts( grid, "NAME", "Str_Yes" ) );
 

@@ -1,4 +1,5 @@
 using System;
+using System.Threading.Tasks;
 using System.Web;
 using System.Web.SessionState;
 
@@ -173,6 +174,11 @@ namespace Utils.Tests
 			Util.RemoveSessionLoggedUser( app, "s1" );
 			Assert.False( Util.IsUserLogged( app, 10 ) );
 			Assert.True( Util.IsUserLogged( app, 12 ) );
+
+			// Sessions that log in at the same time on different threads are all kept.
+			Parallel.For( 0, 2000, i => Util.SetSessionLoggedUser( app, "p" + i, 1000 + i ) );
+			for( int i = 0; i < 2000; i++ )
+				Assert.True( Util.IsUserLogged( app, 1000 + i ) );
 		}
 
 		[Fact]
@@ -203,6 +209,9 @@ namespace Utils.Tests
 			Assert.Equal( "Odstávka", Util.GetMaintenanceSubject() );
 			Assert.Equal( "25", Util.GetWebStringParameter( "PageSize_Grid", "x" ) );
 			Assert.Equal( "x", Util.GetWebStringParameter( "None", "x" ) );
+
+			TestRequest.Begin( secure: true );
+			Assert.Equal( "https://" + HttpContext.Current.Request.ServerVariables[ "SERVER_NAME" ] + "/app/", Util.GetServerAppUrl() );
 		}
 	}
 }

@@ -32,10 +32,22 @@ namespace Utils.Tests
 		}
 
 		public StringWriter Output;
+		bool m_secure;
 
-		TestRequest( string page, string query, StringWriter output ) : base( "/app", Dir, page, query, output )
+		TestRequest( string page, string query, StringWriter output, bool secure ) : base( "/app", Dir, page, query, output )
 		{
 			Output = output;
+			m_secure = secure;
+		}
+
+		public override bool IsSecure()
+		{
+			return m_secure;
+		}
+
+		public override int GetLocalPort()
+		{
+			return m_secure ? 443 : base.GetLocalPort();
 		}
 
 		public override string MapPath( string path )
@@ -44,12 +56,13 @@ namespace Utils.Tests
 		}
 
 		/// <summary>
-		/// Makes a request of the page current, under cs-CZ, in the given session (null: a new one).
+		/// Makes a request of the page current, under cs-CZ, in the given session (null: a new one), over HTTPS
+		/// on port 443 when secure.
 		/// </summary>
-		public static HttpContext Begin( string query = "", HttpSessionStateContainer session = null, string page = "Default.aspx" )
+		public static HttpContext Begin( string query = "", HttpSessionStateContainer session = null, string page = "Default.aspx", bool secure = false )
 		{
 			Czech();
-			TestRequest request = new TestRequest( page, query, new StringWriter() );
+			TestRequest request = new TestRequest( page, query, new StringWriter(), secure );
 			HttpContext context = new HttpContext( request );
 			SessionStateUtility.AddHttpSessionStateToContext( context, session ?? NewSession() );
 			HttpContext.Current = context;

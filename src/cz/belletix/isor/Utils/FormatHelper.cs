@@ -83,7 +83,7 @@ namespace cz.belletix.isor.Utils
     public static Boolean IsValidPhoneNumber(String aNumber) {
       // Optional leading '+', then digit groups each followed by an optional single '-' and any
       // whitespace, ending in a digit. "+420 123-456" matches. Null throws ArgumentNullException.
-      return Regex.IsMatch(aNumber, "^[+]?(\\d+-?\\s*)*\\d+$");
+      return Regex.IsMatch(aNumber, "^[+]?\\d+((-\\s*|\\s+)\\d+)*$");
     }
 
     /// <returns>Converts string to int. If the string is empty, then returns DBNull.Value</returns>
@@ -321,12 +321,12 @@ namespace cz.belletix.isor.Utils
     /// </summary>
     public static String RightInnerXml(String aInnerXml)
     {
-        // Since "&amp;" is decoded first, text "&amp;lt;" ends as "<".
-        aInnerXml = aInnerXml.Replace("&amp;", "&");
+        // "&amp;" is decoded last, so text "&amp;lt;" ends as "&lt;", not "<".
         aInnerXml = aInnerXml.Replace("&lt;", "<");
         aInnerXml = aInnerXml.Replace("&gt;", ">");
         aInnerXml = aInnerXml.Replace("&apos;", "'");
         aInnerXml = aInnerXml.Replace("&quot;", "\"");
+        aInnerXml = aInnerXml.Replace("&amp;", "&");
         return aInnerXml;
     }
 

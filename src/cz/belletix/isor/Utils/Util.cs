@@ -278,24 +278,24 @@ namespace cz.belletix.isor.Utils
 
         public static void SetSessionLoggedUser(HttpApplicationState app, object sessionId, int idUser)
         {
-            Hashtable loggedUsers = (Hashtable)app[LoggedUsers];
-
-            if (loggedUsers == null)
-            {
-                loggedUsers = new Hashtable();
-            }
-
-            if (loggedUsers.ContainsKey(sessionId))
-            {
-                loggedUsers[sessionId] = idUser;
-            }
-            else
-            {
-                loggedUsers.Add(sessionId, idUser);                
-            }
-
             lock (app)
             {
+                Hashtable loggedUsers = (Hashtable)app[LoggedUsers];
+
+                if (loggedUsers == null)
+                {
+                    loggedUsers = new Hashtable();
+                }
+
+                if (loggedUsers.ContainsKey(sessionId))
+                {
+                    loggedUsers[sessionId] = idUser;
+                }
+                else
+                {
+                    loggedUsers.Add(sessionId, idUser);                
+                }
+
                 app[LoggedUsers] = loggedUsers;
             }
             
@@ -303,15 +303,15 @@ namespace cz.belletix.isor.Utils
 
         public static void RemoveSessionLoggedUser(HttpApplicationState app, object sessionId)
         {
-            Hashtable loggedUsers = (Hashtable)app[LoggedUsers];
-
-            if (loggedUsers != null)
+            lock (app)
             {
-                if (loggedUsers.ContainsKey(sessionId))
-                    loggedUsers.Remove(sessionId);
+                Hashtable loggedUsers = (Hashtable)app[LoggedUsers];
 
-                lock (app)
+                if (loggedUsers != null)
                 {
+                    if (loggedUsers.ContainsKey(sessionId))
+                        loggedUsers.Remove(sessionId);
+
                     app[LoggedUsers] = loggedUsers;
                 }
             }
@@ -384,8 +384,9 @@ namespace cz.belletix.isor.Utils
         public static string GetServerUrl(bool aWithApp)
         {
             Int32 port = Convert.ToInt32(System.Web.HttpContext.Current.Request.ServerVariables["SERVER_PORT"]);
-            string strReturn = @"http://" + System.Web.HttpContext.Current.Request.ServerVariables["SERVER_NAME"];
-            if (port != 80) strReturn += @":" + port.ToString();
+            bool secure = System.Web.HttpContext.Current.Request.IsSecureConnection;
+            string strReturn = (secure ? @"https://" : @"http://") + System.Web.HttpContext.Current.Request.ServerVariables["SERVER_NAME"];
+            if (port != (secure ? 443 : 80)) strReturn += @":" + port.ToString();
 
             if (aWithApp)
             {
@@ -546,7 +547,7 @@ namespace cz.belletix.isor.Utils
                 }
                 dgColumn.HeaderText = Resource.GetString((string)htColumNameTexts[stColumnName]);
 
-                if (dgColumn is HyperLinkColumn)
+                if (dgColumn is HyperLinkColumn && stNavigateUrlField != null)
                 {
                     hlc = (HyperLinkColumn) dgColumn;
                     hlc.DataNavigateUrlField = stNavigateUrlField;
