@@ -5,6 +5,7 @@ using System.Web;
 using Oracle.DataAccess.Client;
 using System.Web.Caching;
 using Utils.Interfaces;
+using cz.belletix.isor.Utils;
 
 namespace RM
 {
@@ -173,8 +174,8 @@ namespace RM
 		{
 			// The audit is written before execution, so it exists even if the command fails. If
 			// execution throws, SaveLog is skipped and the exception reaches the caller.
-			mBeginCommand = System.DateTime.Now;
 			SaveCommand();
+			mBeginCommand = System.DateTime.Now;
 			int ret = m_cmd.ExecuteNonQuery();
 			mEndCommand = System.DateTime.Now;
 			SaveLog();
@@ -183,8 +184,8 @@ namespace RM
 
 		public object ExecuteScalar()
 		{
-			mBeginCommand = System.DateTime.Now;
 			SaveCommand();
+			mBeginCommand = System.DateTime.Now;
 			object ret = m_cmd.ExecuteScalar();
 			mEndCommand = System.DateTime.Now;
 			SaveLog();
@@ -193,8 +194,8 @@ namespace RM
 
 		public OracleDataReader ExecuteReader()
 		{
-			mBeginCommand = System.DateTime.Now;
 			SaveCommand();
+			mBeginCommand = System.DateTime.Now;
 			OracleDataReader reader = m_cmd.ExecuteReader();
 			// For a reader, the end time is taken when the reader is returned, before any rows are
 			// read.
@@ -216,10 +217,10 @@ namespace RM
 					//Archiv pro rozhodce nema AuditLog 
 					string sCommand = string.Empty;
 					sCommand += "<?xml version=\"1.0\" encoding=\"windows-1250\"?>\n";
-					sCommand += "<ExecutedCommand Name=\"" + m_cmd.CommandText + "\">\n";
+					sCommand += "<ExecutedCommand Name=\"" + FormatHelper.SafeStringForXml( m_cmd.CommandText ) + "\">\n";
 					for( int i = 0; i < m_cmd.Parameters.Count; i++ )
 						sCommand += "\t<Parameter Name=\"" + m_cmd.Parameters[ i ].ParameterName + "\">" +
-							m_cmd.Parameters[ i ].Value + "</Parameter>\n";
+							FormatHelper.SafeStringForXml( Convert.ToString( m_cmd.Parameters[ i ].Value ) ) + "</Parameter>\n";
 					sCommand += "</ExecutedCommand>\n";
 
 					OracleCommand cmd = null;
@@ -268,7 +269,7 @@ namespace RM
 							( m_cmd.Parameters[ i ].OracleDbType != OracleDbType.Blob) &&
 							!( m_cmd.Parameters[ i ].OracleDbType == OracleDbType.Varchar2 &&
 							   m_cmd.Parameters[ i ].Size > 500 ) )
-							sParam += m_cmd.Parameters[ i ].Value;
+							sParam += FormatHelper.SafeStringForXml( Convert.ToString( m_cmd.Parameters[ i ].Value ) );
 						else
 							sParam += "ParamTooLong";
 
@@ -277,9 +278,9 @@ namespace RM
 				}
 				sParam += "</CommandParams>";
 
-				TimeSpan t = mEndCommand.TimeOfDay.Subtract( mBeginCommand.TimeOfDay );
-				// Example: a span of 0:01:02.500 gives 60000 + 2000 + 500 = 62500 ms.
-				long ms = t.Minutes * 60000 + t.Seconds * 1000 + t.Milliseconds;
+				TimeSpan t = mEndCommand.Subtract( mBeginCommand );
+				// Example: a span of 1:01:02.500 gives 3600000 + 60000 + 2000 + 500 = 3662500 ms.
+				long ms = (long)t.TotalMilliseconds;
 
 				string sCallerUrl = HttpContext.Current.Request[ "PgUrl" ] != null ? HttpContext.Current.Request[ "PgUrl" ].ToString() : string.Empty;
 

@@ -42,7 +42,7 @@ namespace Utils {
                 // same key.
                 return (T)data;
             }
-            catch (NullReferenceException) {
+            catch (NullReferenceException) when (HttpContext.Current == null) {
                 return acquire();
             }
         }
@@ -69,7 +69,7 @@ namespace Utils {
                 }
                 return (T)data;
             }
-            catch (NullReferenceException) {
+            catch (NullReferenceException) when (HttpContext.Current == null) {
                 return acquire();
             }
         }

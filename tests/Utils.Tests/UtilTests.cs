@@ -74,7 +74,7 @@ namespace Utils.Tests
 			Assert.Equal( "abc>", Util.CutString( "abcdef", 3, ">" ) );
 			Assert.Equal( "abc", Util.Substring( "abcdef", 3 ) );
 			Assert.Equal( "ab", Util.Substring( "ab", 3 ) );
-			Assert.Equal( "abcd ...", Util.TextToTab( "abcdefgh", 7 ) );
+			Assert.Equal( "abc ...", Util.TextToTab( "abcdefgh", 7 ) );
 			Assert.Equal( "short", Util.TextToTab( "short" ) );
 			Assert.Equal( "a\\'b\\\"\\n\\\\\\u003c", Util.ConvertStringForJS( "a'b\"\n\\<" ) );
 			Assert.Equal( "abc|def|g h", Util.ParseLongString( "abcdefg h", ' ', '|', 2 ) );

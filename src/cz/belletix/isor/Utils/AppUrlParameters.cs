@@ -26,10 +26,11 @@ namespace cz.belletix.isor.Utils
         {
             //Provede plytkou kopii orgánu parametrů, která je dostačující
             for (int i = 0; i < toCopy.Count; i++) this.Add(toCopy.GetKey(i), toCopy.GetByIndex(i));
-            // The folder type fields live outside the list, so the key loop above does not carry
-            // them and they are copied separately.
+            // The folder type fields and the client time live outside the list, so the key loop above
+            // does not carry them and they are copied separately.
             this.mIdFolderType = toCopy.mIdFolderType;
             this.mFolderTypeCode = toCopy.mFolderTypeCode;
+            this.mClientTime = toCopy.mClientTime;
         }
 
         public void AddParameter(string parName, string parValue)

@@ -205,7 +205,7 @@ System.Globalization.DateTimeStyles.AllowTrailingWhite | System.Globalization.Da
         return ObjectToDateTime(oDate);
       }
       catch (Exception e) {
-        log.Error(string.Format("{0} in ObjectToDateTimeSafe({1})",e.Message,oDate.ToString()), e);
+        log.Error(string.Format("{0} in ObjectToDateTimeSafe({1})",e.Message,oDate), e);
         return null;
       }
     }

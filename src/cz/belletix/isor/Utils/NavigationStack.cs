@@ -246,16 +246,16 @@ namespace cz.belletix.isor.Utils
 		}
 
 		/// <summary>
-		/// Pops this page's entries whose full URL contains name=value as a substring. This method
+		/// Pops this page's entries whose full URL has the parameter name=value. This method
 		/// has no fallback and throws on an empty stack.
 		/// </summary>
 		public string PopUrlWithParam( string aCurrentPgUrl, string aParamName, AppUrlParameters aParams )
 		{
 			string result = null;
-			string search = aParamName + "=" + aParams[ aParamName ].ToString();
+			string search = "&" + aParamName + "=" + aParams[ aParamName ].ToString() + "&";
 			while( m_stack.Count > 0
 				&& ((UrlInfo) m_stack.Peek()).PgUrl == aCurrentPgUrl
-				&& ((UrlInfo) m_stack.Peek()).FullUrl.IndexOf( search ) > -1 )
+				&& ( "&" + ((UrlInfo) m_stack.Peek()).FullUrl.Replace( '?', '&' ) + "&" ).IndexOf( search ) > -1 )
 					m_stack.Pop();
 			if( m_stack.Count > 0 )
 				result = ((UrlInfo) m_stack.Pop()).FullUrl;

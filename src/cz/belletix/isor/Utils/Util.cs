@@ -1198,7 +1198,7 @@ namespace cz.belletix.isor.Utils
         /// <returns>The trimmed text plus 3 dots</returns>
         public static string TextToTab(string fullText, int limit = 23)
         {
-            return fullText.Length < limit ? fullText : fullText.Remove(limit - 3) + " ...";
+            return fullText.Length <= limit ? fullText : fullText.Remove(limit - 4) + " ...";
         }
 
         /// <summary>
