@@ -282,9 +282,9 @@ namespace RM
 				// Example: a span of 1:01:02.500 gives 3600000 + 60000 + 2000 + 500 = 3662500 ms.
 				long ms = (long)t.TotalMilliseconds;
 
-				string sCallerUrl = HttpContext.Current.Request[ "PgUrl" ] != null ? HttpContext.Current.Request[ "PgUrl" ].ToString() : string.Empty;
+				string sCallerUrl = HttpContext.Current.Request[ "PgUrl" ] ?? string.Empty;
 
-				string sIP = HttpContext.Current.Request.UserHostAddress != null ? HttpContext.Current.Request.UserHostAddress.ToString() : "";
+				string sIP = HttpContext.Current.Request.UserHostAddress ?? "";
 				string sUser = userIdentity != null ? userIdentity.ShortName : "notLogged";
 				int idUser = userIdentity != null ? userIdentity.IdUser : 0;
 

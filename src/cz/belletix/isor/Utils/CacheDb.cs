@@ -30,9 +30,7 @@ namespace cz.belletix.isor.Utils
     }
     public static DataTable SelectData(DBLib DB, string selectString, ParameterCollection paramColl)
     {
-      DataTable dt = new DataTable();
-      dt=DB.GetDataTable(selectString, paramColl);
-      return dt;
+      return DB.GetDataTable(selectString, paramColl);
     }
     public DataTable GetData(DBLib DB, string selectString, ParameterCollection paramColl)
     {

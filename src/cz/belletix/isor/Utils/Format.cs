@@ -215,7 +215,7 @@ System.Globalization.DateTimeStyles.AllowTrailingWhite | System.Globalization.Da
 			
 			// Dispatch is on the exact runtime type name, so derived types fall into default. A
 			// null oDate throws NullReferenceException.
-			switch (string.Intern(oDate.GetType().FullName)) {
+			switch (oDate.GetType().FullName) {
 				case "System.String" :
 					string strDate=(string)oDate;
 

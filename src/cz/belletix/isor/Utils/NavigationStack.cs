@@ -345,7 +345,7 @@ namespace cz.belletix.isor.Utils
 		/// </summary>
 		public void ClearWithoutLast()
 		{
-			object stackHeadObj = (object)m_stack.Pop();
+			object stackHeadObj = m_stack.Pop();
 			m_stack.Clear();
 			m_stack.Push(stackHeadObj);
 		}
