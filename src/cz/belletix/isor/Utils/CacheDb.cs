@@ -45,7 +45,7 @@ namespace cz.belletix.isor.Utils
         HttpContext.Current.Cache.Add(mCacheItemName,
           resTable,
           null,
-          DateTime.Now.AddMinutes(20),
+          DateTime.Now.AddMinutes(Expiration),
           System.Web.Caching.Cache.NoSlidingExpiration,
           System.Web.Caching.CacheItemPriority.Normal,
           null);
@@ -73,7 +73,7 @@ namespace cz.belletix.isor.Utils
           HttpContext.Current.Cache.Add(key,
             resList,
             null,
-            DateTime.Now.AddMinutes(20),
+            DateTime.Now.AddMinutes(Expiration),
             System.Web.Caching.Cache.NoSlidingExpiration,
             System.Web.Caching.CacheItemPriority.Normal,
             null);
