@@ -72,8 +72,8 @@ namespace cz.belletix.isor.Utils
       GetFormat(FormatType.Time, out timeRegularExpression, out timeFormatExpression);
       // Accepts "d.M.yyyy H:mm" or "d.M.yyyy", e.g. "5.3.2021 14:07" or " 05.03.2021 ". With a
       // null provider the ':' is matched against the current culture's time separator.
-      string[] spresarr = new string[] { formatExpression + ' '  + timeFormatExpression, formatExpression };
-      return DateTime.ParseExact(date, spresarr, null,
+      string[] formats = new string[] { formatExpression + ' '  + timeFormatExpression, formatExpression };
+      return DateTime.ParseExact(date, formats, null,
  System.Globalization.DateTimeStyles.AllowInnerWhite |
 System.Globalization.DateTimeStyles.AllowLeadingWhite |
 System.Globalization.DateTimeStyles.AllowTrailingWhite | System.Globalization.DateTimeStyles.NoCurrentDateDefault);
@@ -244,8 +244,8 @@ System.Globalization.DateTimeStyles.AllowTrailingWhite | System.Globalization.Da
           result = oraDatetimeTz.Value;
           break;
         case "Oracle.DataAccess.Types.OracleString":
-          OracleString strKey = (OracleString)oDate;
-          result = DateTime.Parse(strKey.Value);          
+          OracleString oraString = (OracleString)oDate;
+          result = DateTime.Parse(oraString.Value);          
           break;
         default:
           try {
