@@ -454,7 +454,7 @@ namespace cz.belletix.isor.Utils
         /// <summary>
         /// Metoda vytvara vnutornu tabulku z datovej-tabulky v argumente na odovzdanie do DataGridu 
         /// </summary>
-        /// <param name="dtSource">Vstupna tabulka pri ktorej nemusia fungovat metody DataGridu (napr. existuj√∫ duplicitn√© PK)</param>
+        /// <param name="dtSource">Vstupna tabulka pri ktorej nemusia fungovat metody DataGridu (napr. existujú duplicitné PK)</param>
         /// <param name="rowFrom">Za by vysledna tabulka napr. zacinala od riadku 15 tak rowFrom = 15</param>
         /// <param name="rowTo">Za by vysledna tabulka napr. koncila na riadku 30 tak rowFrom = 30</param>
         /// <returns>Vracia dtSource ako tabulku z riadkov urcenych parametrami rowFrom a  rowTo. Tuto tabulku existuje mozne bez problemov doplnit do DataGridu</returns>
@@ -872,7 +872,7 @@ namespace cz.belletix.isor.Utils
 
                 String strRetUrl = GetUrlStringParameter("ReturnUrl");
                 if (strRetUrl != string.Empty)
-                {   //keï ReturnUrl je naplnená, treba jej uverit, ak sedi s odkud som prisiel ...
+                {   //keď ReturnUrl je naplnená, treba jej uverit, ak sedi s odkud som prisiel ...
                     retUrl = strRetUrl;
                     // urobit dalsi test navratovej adrese, to ze je definovana nestaci ...
                     Uri referrer = HttpContext.Current.Request.UrlReferrer;
@@ -910,7 +910,7 @@ namespace cz.belletix.isor.Utils
             context.Session.Add(History.KEY_FULLURL, fullUrl);
 
             history.InsertHItem(aPageId, ""); // z nemoznosti neulozit aspon neprazdny param vznika neexistujuca dvojica,
-            // ktoru je ale pouzivatelom mozne odchytit a navratit do vstupneho bodu aplikacie cez Â“Continue applicationÂ”
+            // ktoru je ale pouzivatelom mozne odchytit a navratit do vstupneho bodu aplikacie cez “Continue application”
 
             context.Session.Add(History.KEY_HISTORY, history);
         }
